@@ -12,7 +12,7 @@ public class IniFile
 
     public IniFile(string filePath)
     {
-        this.filePath = filePath;
+        this.filePath = Path.GetFullPath(filePath);
     }
 
     public string Read(string key, string section = null)
