@@ -22,6 +22,7 @@ namespace ZalmeRel
             if (IsWebView2RuntimeInstalled())
             {
                 // Initialize WebView2
+                webView2Control.CreationProperties = new CoreWebView2CreationProperties { BrowserExecutableFolder = edgePath };
                 webView2Control.CoreWebView2InitializationCompleted += WebView2ControlOnInitializationCompleted;
                 webView2Control.EnsureCoreWebView2Async();
             }
@@ -78,7 +79,7 @@ namespace ZalmeRel
         {
             try
             {
-                CoreWebView2Environment.CreateAsync(null, null, null).Wait();
+                CoreWebView2Environment.GetAvailableBrowserVersionString(edgePath);
                 return true;
             }
             catch
@@ -89,7 +90,6 @@ namespace ZalmeRel
 
         private void WebView2Control_Loaded(object sender, RoutedEventArgs e)
         {
-            webView2Control.CoreWebView2InitializationCompleted += WebView2ControlOnInitializationCompleted;
             webView2Control.NavigationCompleted += WebView2ControlOnNavigationCompleted;
         }
 
@@ -97,7 +97,7 @@ namespace ZalmeRel
         {
             if (e.IsSuccess)
             {
-                webView2Control.CoreWebView2.Navigate("https://erptest.example/");
+                webView2Control.CoreWebView2.Navigate($"https://{domain}/");
             }
             else
             {
