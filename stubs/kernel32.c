@@ -25,15 +25,21 @@ static wchar16 Lower(wchar16 c)
     return c >= 'A' && c <= 'Z' ? c + 32 : c;
 }
 
-// Whether text[from, to), spaces trimmed, is name, case-insensitive
-static int SameName(const wchar16 *text, size_t from, size_t to, const wchar16 *name)
+// Narrows text[*from, *to) to leave out the spaces around it
+static void Trim(const wchar16 *text, long *from, long *to)
 {
-    while (from < to && IsSpace(text[from]))
-        from++;
-    while (to > from && IsSpace(text[to - 1]))
-        to--;
+    while (*from < *to && IsSpace(text[*from]))
+        (*from)++;
+    while (*to > *from && IsSpace(text[*to - 1]))
+        (*to)--;
+}
+
+// Whether text[from, to), spaces trimmed, is name, case-insensitive
+static int SameName(const wchar16 *text, long from, long to, const wchar16 *name)
+{
+    Trim(text, &from, &to);
     size_t n = Length(name);
-    if (to - from != n)
+    if ((size_t)(to - from) != n)
         return 0;
     for (size_t i = 0; i < n; i++)
         if (Lower(text[from + i]) != Lower(name[i]))
@@ -106,13 +112,12 @@ int GetPrivateProfileString(const wchar16 *section, const wchar16 *key, const wc
     wchar16 *text = NULL;
     long length = ReadFile16(filePath, &text);
     int inSection = 0;
-    for (long start = 0, end; start < length; start = end + 1)
+    for (long start = 0, next; start < length; start = next + 1)
     {
-        for (end = start; end < length && text[end] != '\n'; end++)
+        for (next = start; next < length && text[next] != '\n'; next++)
             ;
-        long from = start, equals = start;
-        while (from < end && IsSpace(text[from]))
-            from++;
+        long from = start, end = next, equals = start;
+        Trim(text, &from, &end);
         if (from < end && text[from] == '[')
         {
             long close = from;
@@ -125,10 +130,8 @@ int GetPrivateProfileString(const wchar16 *section, const wchar16 *key, const wc
             equals++;
         if (inSection && equals < end && SameName(text, from, equals, key))
         {
-            for (from = equals + 1; from < end && IsSpace(text[from]); from++)
-                ;
-            while (end > from && IsSpace(text[end - 1]))
-                end--;
+            from = equals + 1;
+            Trim(text, &from, &end);
             value = text + from;
             n = end - from;
             break;
@@ -136,12 +139,14 @@ int GetPrivateProfileString(const wchar16 *section, const wchar16 *key, const wc
     }
     if (size <= 0)
         n = 0;
-    else if (n > (size_t)size - 1)
-        n = size - 1;
-    for (size_t i = 0; i < n; i++)
-        buffer[i] = value[i];
-    if (size > 0)
+    else
+    {
+        if (n > (size_t)size - 1)
+            n = size - 1;
+        for (size_t i = 0; i < n; i++)
+            buffer[i] = value[i];
         buffer[n] = 0;
+    }
     free(text);
     return n;
 }
