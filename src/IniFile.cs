@@ -18,7 +18,7 @@ public class IniFile
     public string Read(string key, string section = null)
     {
         StringBuilder sb = new StringBuilder(255);
-        GetPrivateProfileString(section ?? Path.GetFileNameWithoutExtension(filePath), key, string.Empty, sb, 255, filePath);
+        GetPrivateProfileString(section ?? Path.GetFileNameWithoutExtension(filePath), key, string.Empty, sb, sb.Capacity, filePath);
         return sb.ToString();
     }
 }
